@@ -36,11 +36,16 @@ namespace traeinfo
                 {
                 reader.conectar(commandLine[1], commandLine[2]);
                 }
+            else if (commandLine.Length > 1)
+            {
+                // With any other count, only the address is used and the name is built from it
+                // later.
+                reader.conectar(commandLine[1], "");
+            }
             else
             {
-                // With any count other than three, only the address is used and the name is built
-                // from it later. With no arguments at all, indexing [1] throws.
-                reader.conectar(commandLine[1], "");
+                Console.WriteLine("Uso: traeinfo IP [fichero]");
+                System.Environment.Exit(1);
             }
 
         }
@@ -63,6 +68,8 @@ namespace traeinfo
             int retval = 1;
 
             int errorVal;
+
+            int exitCode = 0;
 
             RSI_STATUS status = new RSI_STATUS(); 
             RSI_DATALOG dataLog = new RSI_DATALOG(); 
@@ -95,15 +102,20 @@ namespace traeinfo
                 this.myNetwork.Attach(myRdr);
                 this.myNetwork.SetCom(myIP); /**<	Central network monitor receives focus.*/
 
-                // The status result is overwritten in errorVal and not checked, so a failed status
-                // still goes on to read the info.
+                // A failed status or reader-info command ends the run with nothing saved.
                 errorVal = myRdr.CmdGetStatus(status);
-
-
-                Console.WriteLine("CONECTADO OK\n");
-                // The return of CmdGetReaderInfo is stored but not tested, so the row is written
-                // with whatever ReaderInfo holds.
-                retval = myRdr.CmdGetReaderInfo(ReaderInfo);
+                if (errorVal == 1)
+                {
+                    Console.WriteLine("CONECTADO OK\n");
+                    retval = myRdr.CmdGetReaderInfo(ReaderInfo);
+                }
+                if (errorVal != 1 || retval != 1)
+                {
+                    Console.WriteLine("Falla al leer el estado o la informacion del HandPunch");
+                    myIP.Disconnect();
+                    this.myNetwork.Detach(myRdr);
+                    System.Environment.Exit(1);
+                }
                 Console.WriteLine("INFO {0},{1},{2},{3},{4},{5},{6},{7},{8}", ReaderInfo.model, ReaderInfo.sn, ReaderInfo.pConfig.Get(), ReaderInfo.memory.ToString(),
                                                                               ReaderInfo.adaptorType, ReaderInfo.usersEnrolled, ReaderInfo.userCap,
                                                                               ReaderInfo.dlogsPresent, ReaderInfo.dlogCap);
@@ -173,6 +185,7 @@ namespace traeinfo
                 catch (Exception e)
                 {
                     Console.Write("Ha habido un error al intentar crear el fichero:" + Environment.NewLine + Environment.NewLine + fileNameReaderId + Environment.NewLine + Environment.NewLine + e.Message + Environment.NewLine + "Error al crear archivo");
+                    exitCode = 1;
                 }
 
 
@@ -182,6 +195,7 @@ namespace traeinfo
             else
             {
                 Console.Write("Falla al intentar conectarse al HandPunch");
+                exitCode = 1;
 
                 myIP.Dispose();
                 myIP = new CRsiComWinsock();
@@ -195,8 +209,8 @@ namespace traeinfo
 
             //Salimos
             Console.WriteLine("DESCONECTADO OK");
-            // Exit code is 0 even when the connection or the file write failed.
-            System.Environment.Exit(0);
+            // Exit code is 1 when the connection or the file write failed.
+            System.Environment.Exit(exitCode);
         }
     }
 }
